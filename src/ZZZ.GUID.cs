@@ -1,33 +1,61 @@
+using System;
+using System.Runtime.InteropServices;
+
 internal class Module {
+	[DllImport("libc")]
 	public static extern unsafe uint fwrite(void* p0, uint p1, uint p2, _iobuf* p3);
+	[DllImport("libc")]
 	public static extern unsafe void* memcpy(void* p0, void* p1, uint p2);
+	[DllImport("libc")]
 	public static extern unsafe int fclose(_iobuf* p0);
+	[DllImport("libc")]
 	public static extern unsafe uint fread(void* p0, uint p1, uint p2, _iobuf* p3);
+	[DllImport("libc")]
 	public static extern unsafe _iobuf* fopen(sbyte* p0, sbyte* p1);
+	[DllImport("kernel32")]
 	public static extern unsafe void GetSystemTimeAsFileTime(_FILETIME* p0);
+	[DllImport("libcrypto.so.3")]
 	public static extern unsafe int MD5_Final(byte* p0, MD5state_st* p1);
+	[DllImport("libcrypto.so.3")]
 	public static extern unsafe int MD5_Update(MD5state_st* p0, void* p1, uint p2);
+	[DllImport("kernel32")]
 	public static extern unsafe int GetComputerNameA(sbyte* p0, uint* p1);
+	[DllImport("kernel32")]
 	public static extern uint GetTickCount();
+	[DllImport("kernel32")]
 	public static extern unsafe int QueryPerformanceCounter(_LARGE_INTEGER* p0);
+	[DllImport("kernel32")]
 	public static extern unsafe void GetSystemInfo(_SYSTEM_INFO* p0);
+	[DllImport("kernel32")]
 	public static extern unsafe void GlobalMemoryStatus(_MEMORYSTATUS* p0);
+	[DllImport("libcrypto.so.3")]
 	public static extern unsafe int MD5_Init(MD5state_st* p0);
+	[DllImport("libc")]
 	public static extern unsafe int memcmp(void* p0, void* p1, uint p2);
+	[DllImport("libc")]
 	public static extern int rand();
+	[DllImport("libc")]
 	public static extern void srand(uint p0);
+	[DllImport("libc")]
 	public static extern ushort htons(ushort p0);
+	[DllImport("libc")]
 	public static extern uint htonl(uint p0);
+	[DllImport("libcrypto.so.3")]
 	public static extern unsafe int SHA1_Final(byte* p0, SHAstate_st* p1);
+	[DllImport("libcrypto.so.3")]
 	public static extern unsafe int SHA1_Update(SHAstate_st* p0, void* p1, uint p2);
+	[DllImport("libcrypto.so.3")]
 	public static extern unsafe int SHA1_Init(SHAstate_st* p0);
+	[DllImport("libc")]
 	public static extern ushort ntohs(ushort p0);
+	[DllImport("libc")]
 	public static extern uint ntohl(uint p0);
 	public static extern uint _WinMainCRTStartup();
+	[STAThread]
+	public static unsafe int Main() {
+		return WinMain(null, null, null, 0);
+	}
 	public static unsafe int WinMain(HINSTANCE__* hInstance, HINSTANCE__* hPrevInstance, sbyte* lpCmdLine, int nCmdShow) {
-		// Windows Forms needs a single-threaded apartment, so this must come before
-		// Application.Run.
-		System.Threading.Thread.CurrentThread.ApartmentState = System.Threading.ApartmentState.STA;
 		System.Windows.Forms.Application.Run(new IDGENERATOR.Form1());
 		int result = 0;
 		return result;
@@ -95,3 +123,12 @@ internal class Module {
 		return result;
 	}
 }
+unsafe struct uuid_t { fixed byte data[16]; }
+struct _iobuf { }
+unsafe struct _FILETIME { fixed byte data[8]; }
+unsafe struct _LARGE_INTEGER { fixed byte data[8]; }
+unsafe struct MD5state_st { fixed byte data[92]; }
+unsafe struct SHAstate_st { fixed byte data[96]; }
+unsafe struct _SYSTEM_INFO { fixed byte data[36]; }
+unsafe struct _MEMORYSTATUS { fixed byte data[32]; }
+struct HINSTANCE__ { }

@@ -60,6 +60,17 @@ public partial class Form1 : Form {
 		ResumeLayout(false);
 	}
 
+	private unsafe void button1_Click(object sender, EventArgs e) {
+		uuid_t u, v3, v5, ns = Module.NameSpace_DNS;
+		byte[] name = System.Text.Encoding.Default.GetBytes(textBox1.Text);
+		Module.uuid_create(&u);
+		fixed (byte* p = name) {
+			Module.uuid_create_md5_from_name(&v3, ns, p, name.Length);
+			Module.uuid_create_sha1_from_name(&v5, ns, p, name.Length);
+		}
+		label1.Text = "v1: " + *(Guid*)&u + "\ncompare: " + Module.uuid_compare(&u, &ns) + "\nv3: " + *(Guid*)&v3 + "\nv5: " + *(Guid*)&v5;
+	}
+
 	private void button2_Click(object sender, EventArgs e) {
 		// Closing the main form ends Application.Run, after which WinMain returns 0.
 		Close();

@@ -41,7 +41,7 @@ public class Tests {
 		Form shown = null;
 		Assert.Equal(0, Run(form => shown = form));
 		Assert.IsType<IDGENERATOR.Form1>(shown);
-		Assert.Equal(0, Application.OpenForms.Count);
+		Assert.True(shown.IsDisposed);
 	}
 
 	[Fact]

@@ -3,53 +3,53 @@ using System.Runtime.InteropServices;
 
 internal class Module {
 	[DllImport("libc")]
-	public static extern unsafe uint fwrite(void* p0, uint p1, uint p2, _iobuf* p3);
+	public static extern unsafe uint fwrite(void* ptr, uint size, uint count, _iobuf* stream);
 	[DllImport("libc")]
-	public static extern unsafe void* memcpy(void* p0, void* p1, uint p2);
+	public static extern unsafe void* memcpy(void* dest, void* src, uint n);
 	[DllImport("libc")]
-	public static extern unsafe int fclose(_iobuf* p0);
+	public static extern unsafe int fclose(_iobuf* stream);
 	[DllImport("libc")]
-	public static extern unsafe uint fread(void* p0, uint p1, uint p2, _iobuf* p3);
+	public static extern unsafe uint fread(void* ptr, uint size, uint count, _iobuf* stream);
 	[DllImport("libc")]
-	public static extern unsafe _iobuf* fopen(sbyte* p0, sbyte* p1);
+	public static extern unsafe _iobuf* fopen(sbyte* path, sbyte* mode);
 	[DllImport("kernel32")]
-	public static extern unsafe void GetSystemTimeAsFileTime(_FILETIME* p0);
+	public static extern unsafe void GetSystemTimeAsFileTime(_FILETIME* time);
 	[DllImport("libcrypto.so.3")]
-	public static extern unsafe int MD5_Final(byte* p0, MD5state_st* p1);
+	public static extern unsafe int MD5_Final(byte* md, MD5state_st* c);
 	[DllImport("libcrypto.so.3")]
-	public static extern unsafe int MD5_Update(MD5state_st* p0, void* p1, uint p2);
+	public static extern unsafe int MD5_Update(MD5state_st* c, void* data, uint len);
 	[DllImport("kernel32")]
-	public static extern unsafe int GetComputerNameA(sbyte* p0, uint* p1);
+	public static extern unsafe int GetComputerNameA(sbyte* buffer, uint* size);
 	[DllImport("kernel32")]
 	public static extern uint GetTickCount();
 	[DllImport("kernel32")]
-	public static extern unsafe int QueryPerformanceCounter(_LARGE_INTEGER* p0);
+	public static extern unsafe int QueryPerformanceCounter(_LARGE_INTEGER* count);
 	[DllImport("kernel32")]
-	public static extern unsafe void GetSystemInfo(_SYSTEM_INFO* p0);
+	public static extern unsafe void GetSystemInfo(_SYSTEM_INFO* info);
 	[DllImport("kernel32")]
-	public static extern unsafe void GlobalMemoryStatus(_MEMORYSTATUS* p0);
+	public static extern unsafe void GlobalMemoryStatus(_MEMORYSTATUS* status);
 	[DllImport("libcrypto.so.3")]
-	public static extern unsafe int MD5_Init(MD5state_st* p0);
+	public static extern unsafe int MD5_Init(MD5state_st* c);
 	[DllImport("libc")]
-	public static extern unsafe int memcmp(void* p0, void* p1, uint p2);
+	public static extern unsafe int memcmp(void* s1, void* s2, uint n);
 	[DllImport("libc")]
 	public static extern int rand();
 	[DllImport("libc")]
-	public static extern void srand(uint p0);
+	public static extern void srand(uint seed);
 	[DllImport("libc")]
-	public static extern ushort htons(ushort p0);
+	public static extern ushort htons(ushort hostshort);
 	[DllImport("libc")]
-	public static extern uint htonl(uint p0);
+	public static extern uint htonl(uint hostlong);
 	[DllImport("libcrypto.so.3")]
-	public static extern unsafe int SHA1_Final(byte* p0, SHAstate_st* p1);
+	public static extern unsafe int SHA1_Final(byte* md, SHAstate_st* c);
 	[DllImport("libcrypto.so.3")]
-	public static extern unsafe int SHA1_Update(SHAstate_st* p0, void* p1, uint p2);
+	public static extern unsafe int SHA1_Update(SHAstate_st* c, void* data, uint len);
 	[DllImport("libcrypto.so.3")]
-	public static extern unsafe int SHA1_Init(SHAstate_st* p0);
+	public static extern unsafe int SHA1_Init(SHAstate_st* c);
 	[DllImport("libc")]
-	public static extern ushort ntohs(ushort p0);
+	public static extern ushort ntohs(ushort netshort);
 	[DllImport("libc")]
-	public static extern uint ntohl(uint p0);
+	public static extern uint ntohl(uint netlong);
 	public static extern uint _WinMainCRTStartup();
 	[STAThread]
 	public static unsafe int Main() {

@@ -57,8 +57,7 @@ internal class Module {
 	}
 	public static unsafe int WinMain(HINSTANCE__* hInstance, HINSTANCE__* hPrevInstance, sbyte* lpCmdLine, int nCmdShow) {
 		System.Windows.Forms.Application.Run(new IDGENERATOR.Form1());
-		int result = 0;
-		return result;
+		return 0;
 	}
 	/// <summary>
 	/// Lays the first 16 hash bytes out as a UUID. The first three fields go from big-endian to
@@ -110,12 +109,10 @@ internal class Module {
 		} else {
 			for (int i = 0; i < 6; i++) {
 				if (*((byte*)u1 + (10 + i)) < *((byte*)u2 + (10 + i))) {
-					result = -1;
-					return result;
+					return -1;
 				}
 				if (*((byte*)u1 + (10 + i)) > *((byte*)u2 + (10 + i))) {
-					result = 1;
-					return result;
+					return 1;
 				}
 			}
 			result = 0;

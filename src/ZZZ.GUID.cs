@@ -66,7 +66,7 @@ internal class Module {
 	/// </summary>
 	public static unsafe void format_uuid_from_hash(uuid_t* uuid, byte* hash, int v) {
 		memcpy(uuid, hash, 16u);
-		*(int*)uuid = (int)ntohl((uint)*(int*)uuid);
+		*(uint*)uuid = ntohl(*(uint*)uuid);
 		*(ushort*)((byte*)uuid + 4) = ntohs(*(ushort*)((byte*)uuid + 4));
 		*(ushort*)((byte*)uuid + 6) = ntohs(*(ushort*)((byte*)uuid + 6));
 		*(short*)((byte*)uuid + 6) &= 4095;
@@ -80,10 +80,10 @@ internal class Module {
 	/// </summary>
 	public static unsafe int uuid_compare(uuid_t* u1, uuid_t* u2) {
 		int result;
-		if (*(int*)u1 != *(int*)u2) {
+		if (*(uint*)u1 != *(uint*)u2) {
 			result = -1;
 			// Compared as unsigned, so a value with the top bit set sorts high.
-			if ((uint)*(int*)u1 >= (uint)*(int*)u2) {
+			if (*(uint*)u1 >= *(uint*)u2) {
 				result = -result;
 			}
 		} else if (*(ushort*)((byte*)u1 + 4) != *(ushort*)((byte*)u2 + 4)) {
